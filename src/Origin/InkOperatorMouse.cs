@@ -1,0 +1,9 @@
+namespace Origin
+{
+    /// <summary>
+    /// The cursor is where the mouse is.
+    /// </summary>
+    public class InkOperatorMouse : InkOperator
+    {
+    }
+}
