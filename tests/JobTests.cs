@@ -151,6 +151,10 @@ public class JobTests : HostTest
         AssertCursor(InkComponent.CursorState.DRAWING, "DrawInkCursor");
         mHost.Run("mouse 640 100", "frame");
         Assert.Equal("enable", Var("DrawingState"));
+
+        // Selecting the ball again deselects it and gives the other balls back.
+        mHost.Run("select Light", "mouse 208 648", "frame");
+        AssertCursor(InkComponent.CursorState.NODRAW, "NoDrawInkCursor");
     }
 
     void AssertCursor(InkComponent.CursorState state, string cursor)
@@ -183,6 +187,10 @@ public class JobTests : HostTest
         Assert.Equal(new[] { "640", "540", "0" }, new[] { Var("ScreenX"), Var("ScreenY"), Var("ScreenZ") });
         Assert.Equal(new[] { "0", "2.5", "-10" }, new[] { Var("WorldX"), Var("WorldY"), Var("WorldZ") });
         Assert.Equal(new[] { "50", "0.5", "-10" }, new[] { Var("UIWorldX"), Var("UIWorldY"), Var("UIWorldZ") });
+        mHost.Run("down 0", "frame");
+        Assert.Equal(new[] { "down", "" }, new[] { Var("MouseLeft"), Var("MouseRight") });
+        mHost.Run("up 0", "down 1", "frame");
+        Assert.Equal(new[] { "up", "down" }, new[] { Var("MouseLeft"), Var("MouseRight") });
     }
 
     [Fact]

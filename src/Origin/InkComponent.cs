@@ -628,13 +628,13 @@ namespace Origin
             {
                 return;
             }
-            // Deselecting here leaves the other balls' bodies disabled from the earlier selection.
             if (mCurSelInkBall != null)
             {
                 mCurSelInkBall.ShowInkBall(true);
                 if (ball == mCurSelInkBall)
                 {
                     mCurSelInkBall = null;
+                    EnableVisibleInkBalls(true);
                     return;
                 }
             }

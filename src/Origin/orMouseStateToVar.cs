@@ -77,22 +77,22 @@ namespace Origin
             if (m_LeftKeyState != null)
             {
                 // Up is tested before down, so if both happen in one frame the var ends at "down".
-                if (Input.GetMouseButtonUp(1))
+                if (Input.GetMouseButtonUp(0))
                 {
                     m_LeftKeyState.SetValueWithEEX("up");
                 }
-                if (Input.GetMouseButtonDown(1))
+                if (Input.GetMouseButtonDown(0))
                 {
                     m_LeftKeyState.SetValueWithEEX("down");
                 }
             }
             if (m_RightKeyState != null)
             {
-                if (Input.GetMouseButtonUp(0))
+                if (Input.GetMouseButtonUp(1))
                 {
                     m_RightKeyState.SetValueWithEEX("up");
                 }
-                if (Input.GetMouseButtonDown(0))
+                if (Input.GetMouseButtonDown(1))
                 {
                     m_RightKeyState.SetValueWithEEX("down");
                 }
