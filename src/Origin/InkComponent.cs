@@ -706,8 +706,8 @@ namespace Origin
                     // segments are measured together from the same start.
                     if (_dis >= 0.4f)
                     {
-                        // Spawns one particle system per 0.4 of distance; all particles in one
-                        // segment go to the same spot 0.4 from sp.
+                        // Spawns one particle system per 0.4 of distance, each 0.4 further along
+                        // the segment.
                         while(_dis>0)
                         {
                             Vector2 _pos = sp + dir.normalized * 0.4f;
@@ -737,11 +737,11 @@ namespace Origin
                                 _particleSys.gameObject.SetActive(true);
                             }
                             _dis -= 0.4f;
+                            sp = _pos;
                         }
                        
-                        // sp becomes mPoints[i], the start of the segment just handled, not its
-                        // end.
-                        sp = mPoints[i];
+                        // The next segment starts at the end of this one.
+                        sp = ep;
                     }
                     else
                     {

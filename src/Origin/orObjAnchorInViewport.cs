@@ -32,7 +32,7 @@ namespace Origin
             {
                 if (m_CustomCamera == null)
                 {
-                    Debug.LogError("Error: orObjAnchorInViewport.m_CustomCamera == null, name: " + transform.parent.name + "/" + name);
+                    Debug.LogError("Error: orObjAnchorInViewport.m_CustomCamera == null, name: " + (transform.parent != null ? transform.parent.name + "/" : "") + name);
                     return;
                 }
             }
@@ -49,6 +49,10 @@ namespace Origin
         /// </summary>
         void Update()
         {
+            if (m_CustomCamera == null)
+            {
+                return;
+            }
             Vector3 pos_world = m_CustomCamera.ViewportToWorldPoint(m_ViewportPos);
             pos_world.z = transform.position.z;
             transform.position = pos_world;

@@ -65,14 +65,14 @@ namespace Origin
                 GameObject obj = GameObject.Find("(SysCall)BaseModule/(SysCall)MainUI(2D)/CameraMainUI");
                 if (obj == null)
                 {
-                    Debug.LogError("Error: orSetScreenPosByUIObj.can't find[(SysCall)BaseModule/(SysCall)MainUI(2D)/CameraMainUI] , name: " + transform.parent.name + "/" + name);
+                    Debug.LogError("Error: orSetScreenPosByUIObj.can't find[(SysCall)BaseModule/(SysCall)MainUI(2D)/CameraMainUI] , name: " + (transform.parent != null ? transform.parent.name + "/" : "") + name);
                     return;
                 }
                 m_CustomUICamera = obj.GetComponent<Camera>();
             }
             if (m_CustomUICamera == null)
             {
-                Debug.LogError("Error: orSetScreenPosByUIObj.m_CustomUICamera == null, name: " + transform.parent.name + "/" + name);
+                Debug.LogError("Error: orSetScreenPosByUIObj.m_CustomUICamera == null, name: " + (transform.parent != null ? transform.parent.name + "/" : "") + name);
                 return;
             }
             // The preset bind types look up anchors under WorldObjAnchorByUIObj_Root by name,
@@ -108,14 +108,14 @@ namespace Origin
                     {
                         if (m_UIObj == null)
                         {
-                            Debug.LogError("Error: orSetScreenPosByUIObj.m_UIObj == null, name: " + transform.parent.name + "/" + name);
+                            Debug.LogError("Error: orSetScreenPosByUIObj.m_UIObj == null, name: " + (transform.parent != null ? transform.parent.name + "/" : "") + name);
                             return;
                         }
                     }
                     break;
                 default:
                     {
-                        Debug.LogError("Error: orSetScreenPosByUIObj.m_BindObjType is invalid, name: " + transform.parent.name + "/" + name);
+                        Debug.LogError("Error: orSetScreenPosByUIObj.m_BindObjType is invalid, name: " + (transform.parent != null ? transform.parent.name + "/" : "") + name);
                         return;
                     }
             }
@@ -123,7 +123,7 @@ namespace Origin
             // here.
             if (m_UIObj == null)
             {
-                Debug.LogError("Error: orSetScreenPosByUIObj.Can't find[WorldObjAnchorByUIObj_Root/xxx] == null, name: " + transform.parent.name + "/" + name);
+                Debug.LogError("Error: orSetScreenPosByUIObj.Can't find[WorldObjAnchorByUIObj_Root/xxx] == null, name: " + (transform.parent != null ? transform.parent.name + "/" : "") + name);
                 return;
             }
             // Set only when both the UI camera and the UI object are resolved. Until then _Update

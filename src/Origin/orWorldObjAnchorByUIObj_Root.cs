@@ -16,7 +16,7 @@ namespace Origin
             m_MainUICamera = GameObject.Find("CameraMainUI");
             if (m_MainUICamera == null)
             {
-                Debug.LogError("Error: orWorldObjAnchorByUIObj_Root.can't find [CameraMainUI] obj, name: " + transform.parent.name + "/" + name);
+                Debug.LogError("Error: orWorldObjAnchorByUIObj_Root.can't find [CameraMainUI] obj, name: " + (transform.parent != null ? transform.parent.name + "/" : "") + name);
                 return;
             }
             // The root is moved to the camera position once. Later camera movement is not
