@@ -18,7 +18,6 @@ namespace Origin
         public float m_MaxLength = 10;
         public GameObject m_InkPrefab;
         public Ink m_Ink;
-        private float mUsedInkLength = 0;
 
         /// <summary>
         /// Shows or hides the ball: its Renderer, its Collider and its body.
@@ -30,9 +29,11 @@ namespace Origin
             GetComponent<FSBodyComponent>().PhysicsBody.Enabled = show;
         }
 
+        /// <summary>
+        /// Told the line's length while it is drawn; InkComponent keeps the length itself.
+        /// </summary>
         public void Drawing(float length)
         {
-            mUsedInkLength = length;
         }
 
         /// <summary>
