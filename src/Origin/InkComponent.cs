@@ -74,7 +74,7 @@ namespace Origin
         Vector2 mFingerCursorOffset = new Vector2(0,0);
         Vector3 mCursor_InkLengthCircle_Offset = Vector3.zero;
         float mPrevInkLeng = 0;
-        private float mStopDrawingSFXCountDown = 0.3f;
+        private float mStopDrawingSFXCountDown = mStopDrawingSFXCountDown_C;
 
         public InkOperator GetInkOperator()
         {
@@ -184,18 +184,18 @@ namespace Origin
                 return;
             }
 
-            Transform _tmp_transform = m_DrawInk_InkLenCircle.transform.FindChild("yellowCircle");
-            Transform _tmp_transform2 = m_DrawInk_InkLenCircle.transform.FindChild("purpleCircle");
-            Transform _tmp_transform3 = m_DrawInk_InkLenCircle.transform.FindChild("blueCircle");
-            if (_tmp_transform3 == null || _tmp_transform2 == null || _tmp_transform == null)
+            Transform _transform_Yellow = m_DrawInk_InkLenCircle.transform.FindChild("yellowCircle");
+            Transform _transform_Purple = m_DrawInk_InkLenCircle.transform.FindChild("purpleCircle");
+            Transform _transform_Blue = m_DrawInk_InkLenCircle.transform.FindChild("blueCircle");
+            if (_transform_Blue == null || _transform_Purple == null || _transform_Yellow == null)
             {
                 Debug.LogError("Error: orInkComponent.Start(). "
                              + "can't find ink length circle objs: [yellowCircle] or [blueCircle] or [purpleCircle]");
                 return;
             }
-            mDrawInkLenCircle_Yellow = _tmp_transform.GetComponent<UISprite>();
-            mDrawInkLenCircle_Blue = _tmp_transform3.GetComponent<UISprite>();
-            mDrawInkLenCircle_Purple = _tmp_transform2.GetComponent<UISprite>();
+            mDrawInkLenCircle_Yellow = _transform_Yellow.GetComponent<UISprite>();
+            mDrawInkLenCircle_Blue = _transform_Blue.GetComponent<UISprite>();
+            mDrawInkLenCircle_Purple = _transform_Purple.GetComponent<UISprite>();
             if (mDrawInkLenCircle_Yellow == null || mDrawInkLenCircle_Blue == null || mDrawInkLenCircle_Purple == null)
             {
                 Debug.LogError("Error: orInkComponent.Start(). "
@@ -973,10 +973,9 @@ namespace Origin
         /// </summary>
         private Body GetBodyAtPoint(Vector2 pos, Vector2 size, bool includeStatic = true, bool includeWater = false, bool includeSensor = false)
         {
-            Vector2 pos2 = pos;
             Microsoft.Xna.Framework.FVector2 mousePVec = new Microsoft.Xna.Framework.FVector2(pos.x, pos.y);
-            Microsoft.Xna.Framework.FVector2 lowerBound = new Microsoft.Xna.Framework.FVector2(pos2.x - size.x, pos2.y - size.y);
-            Microsoft.Xna.Framework.FVector2 upperBound = new Microsoft.Xna.Framework.FVector2(pos2.x + size.x, pos2.y + size.y);
+            Microsoft.Xna.Framework.FVector2 lowerBound = new Microsoft.Xna.Framework.FVector2(pos.x - size.x, pos.y - size.y);
+            Microsoft.Xna.Framework.FVector2 upperBound = new Microsoft.Xna.Framework.FVector2(pos.x + size.x, pos.y + size.y);
             AABB aabb = new AABB(lowerBound, upperBound);
 
             Body foundBody = null;
@@ -1025,18 +1024,16 @@ namespace Origin
             {
                 return false;
             }
-            // Despite the names, _upper_left gets the max x and y and _lower_right the min, so the
-            // diagonal is the box diagonal.
-            Vector2 _upper_left = mPoints[0];
-            Vector2 _lower_right = mPoints[0];
+            Vector2 _upper_right = mPoints[0];
+            Vector2 _lower_left = mPoints[0];
             for (int i = 1; i < mPoints.Count ; i++ )
             {
-                _upper_left.x = Mathf.Max(_upper_left.x, mPoints[i].x);
-                _upper_left.y = Mathf.Max(_upper_left.y, mPoints[i].y);
-                _lower_right.x = Mathf.Min(_lower_right.x, mPoints[i].x);
-                _lower_right.y = Mathf.Min(_lower_right.y, mPoints[i].y);
+                _upper_right.x = Mathf.Max(_upper_right.x, mPoints[i].x);
+                _upper_right.y = Mathf.Max(_upper_right.y, mPoints[i].y);
+                _lower_left.x = Mathf.Min(_lower_left.x, mPoints[i].x);
+                _lower_left.y = Mathf.Min(_lower_left.y, mPoints[i].y);
             }
-            float _diagonal = Vector2.Distance(_upper_left, _lower_right);
+            float _diagonal = Vector2.Distance(_upper_right, _lower_left);
             if (mPoints.Count >= 60 && _diagonal <= 1.0f)
             {
                 return true;
@@ -1166,17 +1163,17 @@ namespace Origin
 
             bool isCursorInNoDrawInkArea = false;
 
-            Func<Fixture, bool> _queryAABBFun = fixture0 =>
+            Func<Fixture, bool> _queryInkFun = fixture0 =>
             {
                 FarseerPhysics.Collision.Shapes.Shape shape = fixture0.Shape;
                 FarseerPhysics.Common.Transform transform;
                 fixture0.Body.GetTransform(out transform);
-                FSBodyComponent _tmp_fscomp = fixture0.Body.UserFSBodyComponent;
-                if (_tmp_fscomp == null)
+                FSBodyComponent _bodyComp = fixture0.Body.UserFSBodyComponent;
+                if (_bodyComp == null)
                 {
                     return true;
                 }
-                GameObject body0 = _tmp_fscomp.gameObject;
+                GameObject _bodyObj = _bodyComp.gameObject;
                 for (int i = 0; i < _cursor.transform.childCount; i++)
                 {
                     Vector3 _p = _cursor.transform.GetChild(i).transform.position;
@@ -1193,7 +1190,7 @@ namespace Origin
                         if (mCollisionGroupsDef.IsInkCategory(fixture0.CollisionCategories))
                         {
 
-                            mCursorSelObj = body0;
+                            mCursorSelObj = _bodyObj;
                             mCursorSelObjCategory = fixture0.CollisionCategories;
                             return false;
                         }
@@ -1202,7 +1199,7 @@ namespace Origin
 
                 return true;
             };
-            mWorld.QueryAABB(_queryAABBFun, ref _aabb);
+            mWorld.QueryAABB(_queryInkFun, ref _aabb);
 
             if (mCursorState == CursorState.DRAWING)
             {
@@ -1235,17 +1232,17 @@ namespace Origin
             }
             if (mCursorSelObj == null)
             {
-                Func<Fixture, bool> _queryAABB2 = fixture0 =>
+                Func<Fixture, bool> _queryNoDrawOrInkBallFun = fixture0 =>
                 {
                     FarseerPhysics.Collision.Shapes.Shape shape = fixture0.Shape;
                     FarseerPhysics.Common.Transform transform;
                     fixture0.Body.GetTransform(out transform);
-                    FSBodyComponent _tmp_fscomp = fixture0.Body.UserFSBodyComponent;
-                    if (_tmp_fscomp == null)
+                    FSBodyComponent _bodyComp = fixture0.Body.UserFSBodyComponent;
+                    if (_bodyComp == null)
                     {
                         return true;
                     }
-                    GameObject body0 = _tmp_fscomp.gameObject;
+                    GameObject _bodyObj = _bodyComp.gameObject;
                     for (int i = 0; i < _cursor.transform.childCount; i++)
                     {
                         Vector3 _p = _cursor.transform.GetChild(i).transform.position;
@@ -1256,7 +1253,7 @@ namespace Origin
                             if (mCollisionGroupsDef.IsNoDrawInkCategory(fixture0.CollisionCategories) || mCollisionGroupsDef.IsInkBallCategory(fixture0.CollisionCategories))
                             {
 
-                                mCursorSelObj = body0;
+                                mCursorSelObj = _bodyObj;
                                 mCursorSelObjCategory = fixture0.CollisionCategories;
                                 return false;
                             }
@@ -1265,7 +1262,7 @@ namespace Origin
 
                     return true;
                 };
-                mWorld.QueryAABB(_queryAABB2, ref _aabb);
+                mWorld.QueryAABB(_queryNoDrawOrInkBallFun, ref _aabb);
             }
         }
     }
