@@ -82,26 +82,22 @@ namespace Origin
             {
                 case BindObjType.Border_Left:
                     {
-                        GameObject obj = GameObject.Find("WorldObjAnchorByUIObj_Root/LeftBorder");
-                        m_UIObj = obj;
+                        m_UIObj = GameObject.Find("WorldObjAnchorByUIObj_Root/LeftBorder");
                     }
                     break;
                 case BindObjType.Border_Right:
                     {
-                        GameObject obj = GameObject.Find("WorldObjAnchorByUIObj_Root/RightBorder");
-                        m_UIObj = obj;
+                        m_UIObj = GameObject.Find("WorldObjAnchorByUIObj_Root/RightBorder");
                     }
                     break;
                 case BindObjType.SwitchLevel_Left:
                     {
-                        GameObject obj = GameObject.Find("WorldObjAnchorByUIObj_Root/LeftLevel");
-                        m_UIObj = obj;
+                        m_UIObj = GameObject.Find("WorldObjAnchorByUIObj_Root/LeftLevel");
                     }
                     break;
                 case BindObjType.SwitchLevel_Right:
                     {
-                        GameObject obj = GameObject.Find("WorldObjAnchorByUIObj_Root/RightLevel");
-                        m_UIObj = obj;
+                        m_UIObj = GameObject.Find("WorldObjAnchorByUIObj_Root/RightLevel");
                     }
                     break;
                 case BindObjType.CustomObj:
@@ -156,10 +152,10 @@ namespace Origin
             {
                 return;
             }
-            Vector3 pos_2 = m_CustomUICamera.WorldToViewportPoint(m_UIObj.transform.position);
+            Vector3 pos_viewport = m_CustomUICamera.WorldToViewportPoint(m_UIObj.transform.position);
             // The viewport z, the depth from the UI camera, is reused as the depth for the main
             // camera.
-            Vector3 pos_world = Camera.main.ViewportToWorldPoint(pos_2);
+            Vector3 pos_world = Camera.main.ViewportToWorldPoint(pos_viewport);
             // Axes whose flag is off keep their current values, and so does z.
             Vector3 old_pos = transform.position;
             if (m_IsUpdatePos_X)
