@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on.
+/// The rules that drawing, erasing and the anchors rest on.
 /// </summary>
 public class RuleTests : HostTest
 {

@@ -52,9 +52,9 @@ public abstract class HostTest
 }
 
 /// <summary>
-/// One test a job of JOBS.md, through the host's scene and input.
+/// One test for each thing the game does, through the host's scene and input.
 /// </summary>
-public class JobTests : HostTest
+public class PlayTests : HostTest
 {
     [Fact]
     public void DrawnLineBecomesAnInkWithABodyAlongIt()
